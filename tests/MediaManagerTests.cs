@@ -10,13 +10,19 @@ using Xunit;
 // tests' own with a disabled control, and stops it after.
 public class ExampleSite : IDisposable
 {
-	public const int Port = 8180;
+	public readonly int Port;
 	public readonly string Example;
 	readonly string dir;
 	readonly Process server;
 
-	public ExampleSite()
+	public ExampleSite() : this(8180, false)
 	{
+	}
+
+	// With scriptBlocked, a folder stands where the client script would be unpacked.
+	protected ExampleSite(int port, bool scriptBlocked)
+	{
+		Port = port;
 		string root = AppDomain.CurrentDomain.BaseDirectory;
 		while (!File.Exists(Path.Combine(root, "All.slnx"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
 		Example = Path.Combine(root, "001_SybeLia", "example");
@@ -29,6 +35,7 @@ public class ExampleSite : IDisposable
 		File.WriteAllText(Path.Combine(dir, "Disabled.aspx"), "<%@ Page Language=\"C#\" %><html><body><form runat=\"server\">"
 			+ "<example:ExampleMedia id=\"Off\" runat=\"server\" Url=\"clip.wmv\" Enabled=\"false\">"
 			+ "<HTMLAlternativeTemplate>Alternative</HTMLAlternativeTemplate></example:ExampleMedia></form></body></html>");
+		if (scriptBlocked) Directory.CreateDirectory(Path.Combine(dir, "Resources.Scripts.ExampleMedia.js"));
 
 		// setsid makes the server's processes a group of their own, so that Dispose stops them all.
 		server = Process.Start(new ProcessStartInfo("setsid", "bash serve.sh " + Port) { WorkingDirectory = dir, UseShellExecute = false });
@@ -72,7 +79,7 @@ public class MediaManagerTests : IClassFixture<ExampleSite>
 	}
 
 	// The inside of the control's div.
-	static string Control(string page, string id)
+	public static string Control(string page, string id)
 	{
 		Match m = Regex.Match(page, "<div id=\"" + id + "\"([^>]*)>(.*?)</div>", RegexOptions.Singleline);
 		Assert.True(m.Success, "no div " + id);
@@ -134,5 +141,31 @@ public class MediaManagerTests : IClassFixture<ExampleSite>
 	{
 		string off = Control(site.Get("localhost", "/Disabled.aspx", IE), "Off");
 		Assert.Equal(">\n\tAlternative\n", off.Replace("\r", ""));
+	}
+}
+
+public class BlockedScriptSite : ExampleSite
+{
+	public BlockedScriptSite() : base(8190, true)
+	{
+	}
+}
+
+public class UnwritableScriptTests : IClassFixture<BlockedScriptSite>
+{
+	readonly BlockedScriptSite site;
+
+	public UnwritableScriptTests(BlockedScriptSite site)
+	{
+		this.site = site;
+	}
+
+	[Fact]
+	public void ScriptThatCantBeUnpackedIsWrittenIntoThePageOnce()
+	{
+		string script = File.ReadAllText(Path.Combine(site.Example, "Resources", "Scripts", "ExampleMedia.js"));
+		string page = site.Get("localhost", "/", null);
+		Assert.Contains("<script type=\"text/javascript\">" + script + "</script><script type=\"text/javascript\" src=\"\"></script><div id=\"Wrapped\"", page);
+		Assert.Single(Regex.Matches(page, "ExampleMedia_Object"));
 	}
 }
