@@ -92,9 +92,8 @@ public class MediaManagerTests : IClassFixture<ExampleSite>
 		string page = site.Get("localhost", "/", IE);
 
 		string wrapped = Control(page, "Wrapped");
-		Assert.StartsWith(" align=\"center\">", wrapped);
-		Assert.Matches("<p>This page plays clip.wmv.</p><script type=\"text/javascript\">\\s*/\\* <!\\[CDATA\\[ \\*/ activex_direct_inject\\('", wrapped);
-		Assert.Contains("<object id='Raw_object' classid='clsid:6BF52A52-394A-11d3-B153-00C04F79FAA6'><param name='url' value='clip.wmv' /></object><script type=\"text/javascript\">", Control(page, "Raw"));
+		Assert.Matches("^>\\s*<p>This page plays clip.wmv.</p><script type=\"text/javascript\">\\s*/\\* <!\\[CDATA\\[ \\*/ activex_direct_inject\\('", wrapped);
+		Assert.Contains(" align=\"center\">\n\t<object id='Raw_object' classid='clsid:6BF52A52-394A-11d3-B153-00C04F79FAA6'><param name='url' value='clip.wmv' /></object><script type=\"text/javascript\">", Control(page, "Raw").Replace("\r", ""));
 		Assert.DoesNotContain(Watermark, page);
 	}
 
@@ -123,7 +122,7 @@ public class MediaManagerTests : IClassFixture<ExampleSite>
 	public void WatermarkShowsUnlessServerAndClientAreLocal()
 	{
 		Assert.DoesNotContain(Watermark, site.Get("localhost", "/", NoScript));
-		Assert.Contains("<embed id='Raw_object' src='clip.wmv' /><a  href='http://www.mediavendor.example' title='RensaRex Trial'",
+		Assert.Contains("<embed id='Raw_object' src='clip.wmv' /><a align='center'  href='http://www.mediavendor.example' title='RensaRex Trial'",
 			Control(site.Get("127.0.0.1", "/", NoScript), "Raw"));
 		Assert.Contains(Watermark, Control(site.Get("localhost", "/", NoScript, "192.0.2.7"), "Raw"));
 	}
