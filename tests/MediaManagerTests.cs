@@ -79,7 +79,7 @@ public class MediaManagerTests : IClassFixture<ExampleSite>
 	}
 
 	// The inside of the control's div.
-	public static string Control(string page, string id)
+	static string Control(string page, string id)
 	{
 		Match m = Regex.Match(page, "<div id=\"" + id + "\"([^>]*)>(.*?)</div>", RegexOptions.Singleline);
 		Assert.True(m.Success, "no div " + id);
