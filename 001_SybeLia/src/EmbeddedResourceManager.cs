@@ -36,13 +36,6 @@ namespace SybeLia
 			}
 			if( str_resourceName == null ) return new EmbeddedResource( false, "" );
 
-			byte[] bytes;
-			using( Stream stream = m_assembly.GetManifestResourceStream( str_resourceName ) )
-			{
-				bytes = new byte[ stream.Length ];
-				stream.Read( bytes, 0, bytes.Length );
-			}
-
 			string str_fileName = str_name;
 			if( str_version != null && str_version.Length > 0 )
 			{
@@ -54,15 +47,21 @@ namespace SybeLia
 				string str_path = HttpContext.Current.Server.MapPath( "~/" + str_fileName );
 				if( !File.Exists( str_path ) )
 				{
-					File.WriteAllBytes( str_path, bytes );
+					using( Stream stream = m_assembly.GetManifestResourceStream( str_resourceName ) )
+					using( FileStream file = File.Create( str_path ) )
+					{
+						stream.CopyTo( file );
+					}
 				}
 				return new EmbeddedResource( true, "" );
 			}
 			catch
 			{
 				if( bin_binary ) return new EmbeddedResource( false, "" );
-				string str_script = new StreamReader( new MemoryStream( bytes ) ).ReadToEnd();
-				return new EmbeddedResource( false, "<script type=\"text/javascript\">" + str_script + "</script>" );
+				using( StreamReader reader = new StreamReader( m_assembly.GetManifestResourceStream( str_resourceName ) ) )
+				{
+					return new EmbeddedResource( false, "<script type=\"text/javascript\">" + reader.ReadToEnd() + "</script>" );
+				}
 			}
 		}
 	}
