@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 // The example does the install tool's part: VS2003ToolboxInstaller's Install, then Commit. Its
@@ -15,12 +16,23 @@ public class InstallerTests
 		return Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false });
 	}
 
+	static int Exit(string file, string arguments)
+	{
+		Process process = Run(file, arguments);
+		process.WaitForExit();
+		return process.ExitCode;
+	}
+
+	// A key pressed before the box has the focus is lost, so it is pressed until the box is gone.
 	static void Answer(string title, string key)
 	{
-		Process search = Run("timeout", "60 xdotool search --sync --name \"" + title + "\"");
-		search.WaitForExit();
-		Assert.True(search.ExitCode == 0, "no window titled " + title);
-		Run("xdotool", "key " + key).WaitForExit();
+		string search = "search --name \"" + title + "\"";
+		Assert.True(Exit("timeout", "60 xdotool " + search.Replace("search", "search --sync")) == 0, "no window titled " + title);
+		for (int i = 0; i < 60 && Exit("xdotool", search) == 0; i++)
+		{
+			Exit("xdotool", "key " + key);
+			Thread.Sleep(1000);
+		}
 	}
 
 	// Answers each window in turn; the install must then end, and is stopped if it doesn't.
