@@ -27,7 +27,7 @@ namespace VisualStudioStandIn
 
 		public VisualStudio(params string[] tabNames)
 		{
-			foreach (string name in tabNames) Tabs.Add(new ToolboxTab { Name = name });
+			foreach (string name in tabNames) AddTab(name);
 
 			EnvDTE.ToolBoxTabs tabs = Proxy<EnvDTE.ToolBoxTabs>((name, args) =>
 			{
