@@ -26,9 +26,9 @@ public class InstallerTests
 	// A key pressed before the box has the focus is lost, so it is pressed until the box is gone.
 	static void Answer(string title, string key)
 	{
-		string search = "search --name \"" + title + "\"";
-		Assert.True(Exit("timeout", "60 xdotool " + search.Replace("search", "search --sync")) == 0, "no window titled " + title);
-		for (int i = 0; i < 60 && Exit("xdotool", search) == 0; i++)
+		string name = "--name \"" + title + "\"";
+		Assert.True(Exit("timeout", "60 xdotool search --sync " + name) == 0, "no window titled " + title);
+		for (int i = 0; i < 60 && Exit("xdotool", "search " + name) == 0; i++)
 		{
 			Exit("xdotool", "key " + key);
 			Thread.Sleep(1000);
