@@ -164,7 +164,8 @@ public class UnwritableScriptTests : IClassFixture<BlockedScriptSite>
 	{
 		string script = File.ReadAllText(Path.Combine(site.Example, "Resources", "Scripts", "ExampleMedia.js"));
 		string page = site.Get("localhost", "/", null);
-		Assert.Contains("<script type=\"text/javascript\">" + script + "</script><script type=\"text/javascript\" src=\"\"></script><div id=\"Wrapped\"", page);
+		Assert.Contains("<script type=\"text/javascript\">" + script + "</script><div id=\"Wrapped\"", page);
 		Assert.Single(Regex.Matches(page, "ExampleMedia_Object"));
+		Assert.DoesNotContain("src=\"\"", page);
 	}
 }

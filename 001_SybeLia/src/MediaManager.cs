@@ -740,7 +740,7 @@ namespace SybeLia
 		    try
 		    {
 		        // When the script block is already registered, or the resource is inline content,
-		        // src stays empty and the tag below is written with an empty src.
+		        // src stays empty and no script tag is written.
 		        string str_getManagerScript = "";
 		        
                 // Dynamically register the media manager script
@@ -774,11 +774,14 @@ namespace SybeLia
                         Page.RegisterClientScriptBlock("MediaManagerScriptHandler", e.Content);
                     }
                 }
-                writer.WriteBeginTag( "script" );
-	            writer.WriteAttribute( "type" , "text/javascript"  );
-	            writer.WriteAttribute( "src" , str_getManagerScript );
-	            writer.Write(@">");
-	            writer.WriteEndTag( "script" );
+                if( str_getManagerScript.Length > 0 )
+                {
+                    writer.WriteBeginTag( "script" );
+	                writer.WriteAttribute( "type" , "text/javascript"  );
+	                writer.WriteAttribute( "src" , str_getManagerScript );
+	                writer.Write(@">");
+	                writer.WriteEndTag( "script" );
+                }
 		    }
 		    catch{}
 		    
