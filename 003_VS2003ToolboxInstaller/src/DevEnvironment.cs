@@ -56,41 +56,47 @@ namespace VS2003ToolboxInstaller
 			EnvDTE.ToolBoxTabs tabs;
 			EnvDTE.ToolBoxTab tab;
 
-			window = dte.Windows.Item(EnvDTE.Constants.vsWindowKindToolbox);
-			tb = (EnvDTE.ToolBox) window.Object;
-			tabs = tb.ToolBoxTabs;
-
-			dte.ExecuteCommand("View.PropertiesWindow", "");
-
-			// for some reason we must call it once the application is initialized and
-			// visible, otherwise an excpetion occurs. That's why do this before adding
-			// any controls.
-			foreach(VSControl c in controls)
+			try
 			{
-				if(c.IsToolBoxTab)
+				window = dte.Windows.Item(EnvDTE.Constants.vsWindowKindToolbox);
+				tb = (EnvDTE.ToolBox) window.Object;
+				tabs = tb.ToolBoxTabs;
+
+				dte.ExecuteCommand("View.PropertiesWindow", "");
+
+				// for some reason we must call it once the application is initialized and
+				// visible, otherwise an excpetion occurs. That's why do this before adding
+				// any controls.
+				foreach(VSControl c in controls)
 				{
-					if(GetToolBoxTab(tabs, c.TabName) == null)
+					if(c.IsToolBoxTab)
 					{
-						tab = tabs.Add(c.TabName);
+						if(GetToolBoxTab(tabs, c.TabName) == null)
+						{
+							tab = tabs.Add(c.TabName);
+						}
 					}
-				}
-				else
-				{
-					tab = GetToolBoxTab(tabs, c.TabName);
-					// If the tab was not found, the assembly is skipped without notice.
-					if(tab != null && !c.IsToolBoxTab)
+					else
 					{
-						tab.Activate();
-						// Toolbox item collections are 1-based.
-						tab.ToolBoxItems.Item(1).Select();
-						tab.ToolBoxItems.Add("MyControls", c.AssemblyPath, EnvDTE.vsToolBoxItemFormat.vsToolBoxItemFormatDotNETComponent);
+						tab = GetToolBoxTab(tabs, c.TabName);
+						// If the tab was not found, the assembly is skipped without notice.
+						if(tab != null && !c.IsToolBoxTab)
+						{
+							tab.Activate();
+							// Toolbox item collections are 1-based.
+							tab.ToolBoxItems.Item(1).Select();
+							tab.ToolBoxItems.Add("MyControls", c.AssemblyPath, EnvDTE.vsToolBoxItemFormat.vsToolBoxItemFormatDotNETComponent);
+						}
 					}
 				}
 			}
-
-			// Only instances started here are closed; an IDE the user already had open stays open.
-			if(!alreadyCreatedDTE)
-				dte.Quit();
+			finally
+			{
+				// Only instances started here are closed, even when a call above fails; an IDE the
+				// user already had open stays open.
+				if(!alreadyCreatedDTE)
+					dte.Quit();
+			}
 
 			return true;
 		}
