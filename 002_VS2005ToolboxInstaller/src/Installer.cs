@@ -19,18 +19,20 @@ namespace VS2005ToolboxInstaller
         {
             Type t = Type.GetTypeFromProgID("VisualStudio.DTE.8.0");
             DTE vsDTEObject = (DTE)Activator.CreateInstance(t, true);
-            // The unique temp name is reused as the folder name for the throwaway solution.
-            string tempProject = Path.GetFileNameWithoutExtension(Path.GetTempFileName());
+            // A random name, which creates no file, is used as the folder name for the throwaway
+            // solution.
+            string tempProject = Path.GetFileNameWithoutExtension(Path.GetRandomFileName());
             string solutionLocation = string.Format(@"{0}{1}",
                 Path.GetTempPath(), tempProject);
 
-            Solution2 soln = vsDTEObject.Solution as Solution2;
-            string projTemplate = soln.GetProjectTemplate("Windows Application", "CSharp");
-            // A throwaway Windows Application project is open while the toolbox is changed. The
-            // finally block closes it without saving and deletes its folder recursively.
-            soln.AddFromTemplate(projTemplate, solutionLocation, "dummyproj", false);
             try
             {
+                Solution2 soln = vsDTEObject.Solution as Solution2;
+                string projTemplate = soln.GetProjectTemplate("Windows Application", "CSharp");
+                // A throwaway Windows Application project is open while the toolbox is changed. The
+                // finally block closes it without saving and deletes its folder recursively.
+                soln.AddFromTemplate(projTemplate, solutionLocation, "dummyproj", false);
+
                 // Show the Properties window.
                 vsDTEObject.ExecuteCommand("View.PropertiesWindow", string.Empty);
                 Window propWindow = vsDTEObject.Windows.Item("{B1E99781-AB81-11D0-B683-00AA00A3EE26}");
@@ -50,15 +52,13 @@ namespace VS2005ToolboxInstaller
                     tab.ToolBoxItems.Add("MyUserControl", location, vsToolBoxItemFormat.vsToolBoxItemFormatDotNETComponent);
                 }
             }
-            catch
-            {
-                // Catch any errors.
-            }
             finally
             {
-                // Clean up.
+                // Clean up, also when the project could not be created; errors still reach the
+                // caller.
                 vsDTEObject.Solution.Close(false);
-                Directory.Delete(solutionLocation, true);
+                if (Directory.Exists(solutionLocation))
+                    Directory.Delete(solutionLocation, true);
                 Marshal.ReleaseComObject(vsDTEObject);
             }
         }
