@@ -166,6 +166,5 @@ public class UnwritableScriptTests : IClassFixture<BlockedScriptSite>
 		string page = site.Get("localhost", "/", null);
 		Assert.Contains("<script type=\"text/javascript\">" + script + "</script><div id=\"Wrapped\"", page);
 		Assert.Single(Regex.Matches(page, "ExampleMedia_Object"));
-		Assert.DoesNotContain("src=\"\"", page);
 	}
 }

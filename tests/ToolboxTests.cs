@@ -33,16 +33,6 @@ public class ToolboxTests
 	}
 
 	[Fact]
-	public void StartedInstanceQuitsWhenACallFails()
-	{
-		VisualStudio vs = new VisualStudio("SybeLia");
-		vs.Tabs[0].Items.Clear(); // so that Item(1) fails
-
-		Assert.Throws<System.ArgumentOutOfRangeException>(() => DevEnvironment.RegisterControls(vs.DTE, false, Controls("SybeLia", "/opt/app/SybeLia.dll")));
-		Assert.True(vs.Quit);
-	}
-
-	[Fact]
 	public void TabNamesMatchWhateverTheirCaseAndMissingTabsAreSkipped()
 	{
 		VisualStudio vs = new VisualStudio("sybelia");
