@@ -25,7 +25,7 @@ public class ExampleSite : IDisposable
 		Port = port;
 		string root = AppDomain.CurrentDomain.BaseDirectory;
 		while (!File.Exists(Path.Combine(root, "All.slnx"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
-		Example = Path.Combine(root, "001_SybeLia", "example");
+		Example = Path.Combine(root, "SybeLia", "example");
 		dir = Path.Combine(Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Path.Combine(dir, "bin"));
 		foreach (string name in new[] { "Default.aspx", "web.config", "nginx.conf", "serve.sh" })
