@@ -330,7 +330,7 @@ namespace SybeLia
 			// double-quoted script string.
 			str_objectCode 					= CleanWhiteSpace( str_objectCode, false ) ;
 				
-			// Create the e Call to rewrite as a block
+			// Create the call that writes the object markup as a block
 			if( EncodeJavaScript )
 			{
 				str_objectDeclaration	+= "ActiveX_Direct_Embed('"  + str_clientID + "',\"" + EncodedJavaScript( str_objectCode ) + "\");";
@@ -356,9 +356,9 @@ namespace SybeLia
 			
 			JavaScriptWriter.RenderEndTag();
 			
-			// The HtmlTextWriter was built over a StringWriter, so the cast recovers the rendered
+			// The HtmlTextWriter was built over a StringWriter, whose ToString gives the rendered
 			// script tag as text.
-			return ((StringWriter)JavaScriptWriter.InnerWriter).ToString();
+			return JavaScriptWriter.InnerWriter.ToString();
 		}
 
 		
@@ -378,7 +378,7 @@ namespace SybeLia
 			JavaScriptWriter.Write( GetJavaScriptSuffix( str_clientID ) );
 			JavaScriptWriter.RenderEndTag();	
 			
-			return str_objectCode + ((StringWriter)JavaScriptWriter.InnerWriter).ToString();
+			return str_objectCode + JavaScriptWriter.InnerWriter.ToString();
 		}
 		
 		protected virtual string GetJavaScriptSuffix( string str_clientID )
@@ -480,9 +480,9 @@ namespace SybeLia
 					string str_REMOTE_ADDR				= HttpContext.Current.Request.ServerVariables[ "HTTP_X_FORWARDED_FOR" ];
 					if( str_REMOTE_ADDR == null || str_REMOTE_ADDR == "" ) { str_REMOTE_ADDR = HttpContext.Current.Request.ServerVariables[ "REMOTE_ADDR" ]; }
 
-					bool b_serverPathIsLocalhost 	= str_REMOTE_ADDR == "127.0.0.1" || str_REMOTE_ADDR == "localhost";
+					bool b_clientIsLocalhost 	= str_REMOTE_ADDR == "127.0.0.1" || str_REMOTE_ADDR == "localhost";
 				
-					return !b_serverNameIsLocalhost || !b_serverPathIsLocalhost;
+					return !b_serverNameIsLocalhost || !b_clientIsLocalhost;
 
 				}catch{
 					// If the request can't be read, for example when there is no current
