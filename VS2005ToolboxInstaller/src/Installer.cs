@@ -35,10 +35,8 @@ namespace VS2005ToolboxInstaller
 
                 // Show the Properties window.
                 vsDTEObject.ExecuteCommand("View.PropertiesWindow", string.Empty);
-                Window propWindow = vsDTEObject.Windows.Item("{B1E99781-AB81-11D0-B683-00AA00A3EE26}");
-                // The window's Object is cast to ToolBox, so this cast throws if it is another
-                // window.
-                ToolBox toolbox = ((ToolBox)propWindow.Object);
+                Window toolboxWindow = vsDTEObject.Windows.Item(Constants.vsWindowKindToolbox);
+                ToolBox toolbox = ((ToolBox)toolboxWindow.Object);
 
                 // Clean up previous installs.
                 RemoveTab(toolbox, tabName);
@@ -71,8 +69,8 @@ namespace VS2005ToolboxInstaller
             Type t = Type.GetTypeFromProgID("VisualStudio.DTE.8.0");
             DTE vsDTEObject = (DTE)Activator.CreateInstance(t, true);
 
-            Window propWindow = vsDTEObject.Windows.Item("{B1E99781-AB81-11D0-B683-00AA00A3EE26}");
-            ToolBox toolbox = ((ToolBox)propWindow.Object);
+            Window toolboxWindow = vsDTEObject.Windows.Item(Constants.vsWindowKindToolbox);
+            ToolBox toolbox = ((ToolBox)toolboxWindow.Object);
 
             RemoveTab(toolbox, tabName);
 
