@@ -157,15 +157,12 @@ namespace VS2003ToolboxInstaller
 
 		private static EnvDTE.ToolBoxTab GetToolBoxTab(EnvDTE.ToolBoxTabs tabs, string tabName)
 		{
-			EnvDTE.ToolBoxTab tab;
-
 			// locate the target tab page.
 			try
 			{
 				// Enumeration errors count as "not found", so the caller may add the tab again.
-				foreach(EnvDTE.ToolBoxTab tab2 in tabs)
+				foreach(EnvDTE.ToolBoxTab tab in tabs)
 				{
-					tab = tab2;
 					// Case-insensitive with a fixed culture, so "general" matches "General".
 					if(smenglish.CompareInfo.Compare(tab.Name, tabName, CompareOptions.IgnoreCase) == 0) return tab;
 				}
